@@ -54,6 +54,7 @@ public class CameraManager : MonoBehaviour
 
         if (PlayerPrefs.HasKey("CameraAngle"))
         {
+            CameraAngle = PlayerPrefs.GetInt("CameraAngle");
         }
     }
 
@@ -631,6 +632,8 @@ public class CameraManager : MonoBehaviour
 
     public void SetCameraAngle(int AngleID, bool IsUserSet = false)
     {
+        CameraAngle = AngleID;
+
         // Wraps the angle back to 0 once it reaches 5, which turns NextCameraAngle into a cycle
         // through 0 to 4.
         if(CameraAngle < 0 || CameraAngle >= 5)

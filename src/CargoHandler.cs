@@ -4,6 +4,7 @@ public class CargoHandler : MonoBehaviour {
         
         private float FireHealth = 1f;
         public float Difficulty = 1f;
+        public Transform FireVisual;
         public bool IsFireExtinguished { get; set; }
 
         void Awake()
@@ -13,6 +14,7 @@ public class CargoHandler : MonoBehaviour {
         public void ResetFire(){
             FireHealth = Difficulty;
             IsFireExtinguished = false;
+            UpdateFireVisuals();
         }
 
         void OnParticleCollision(GameObject HitObj)
@@ -29,7 +31,8 @@ public class CargoHandler : MonoBehaviour {
 
         private void UpdateFireVisuals()
         {
-        
+            // The flames are as big as the fire's health, and gone at zero.
+            FireVisual.localScale = Vector3.one * Mathf.Clamp01(FireHealth / Difficulty);
         }
 
         private void ExtinguishFire()

@@ -424,10 +424,10 @@ public class CargoMissionManager : MonoBehaviour
         MissionPromptContainer.SetActive(false);
         IsMissionPrompted = false;
         IsInMission = true;
+        WasLastMissionDenied = false;
         TimeSinceLastMissionPrompt = 0f;
         TimeInMission = 0f;
         HideTutorials();
-        MissionFailsInRow = 0;
 
         // Setup Vars
         ActiveFireGroup = FireGroups[LastPromptedMissionId];
@@ -467,6 +467,7 @@ public class CargoMissionManager : MonoBehaviour
         MissionPromptContainer.SetActive(false);
         IsMissionPrompted = false;
         HideTutorials();
+        WasLastMissionDenied = true;
         GoogleAnalytics.Instance.LogEvent("Job Declined", "Job ID: " + LastPromptedMissionId.ToString());
 
         JobState = -1;
@@ -484,7 +485,7 @@ public class CargoMissionManager : MonoBehaviour
             IngameMessageManager.Instance.ShowMessage("Job Failed!\n" + Reason, 5f);
         }
 
-        // Counter resets on accept. Two fails in a row turn the tutorial back on.
+        // Counter resets on a completed job. Two fails in a row turn the tutorial back on.
         MissionFailsInRow += 1;
         if(MissionFailsInRow >= 2)
         {
@@ -511,7 +512,7 @@ public class CargoMissionManager : MonoBehaviour
         SaveDataManager.Instance.PlayerAnalytics.TotalJobsFailed = TotalJobsFailed;
         SaveDataManager.Instance.SaveSingle(SaveDataManager.SaveDataTypes.SavedData_Analytics);
         //Detatch Trailer
-        if(Reason == "You ran out of time!")
+        if(Reason.StartsWith("You ran out of time!"))
         {
             VehicleManager.Instance.UnlinkTrailer(false);
         }
@@ -535,6 +536,7 @@ public class CargoMissionManager : MonoBehaviour
         VehicleManager.Instance.UnlinkTrailerButton.SetActive(false);
         GoogleAnalytics.Instance.LogEvent("Job Complete", "Job ID: " + LastPromptedMissionId.ToString());
         TotalJobsCompleted += 1;
+        MissionFailsInRow = 0;
         SaveDataManager.Instance.PlayerAnalytics.TotalJobsCompleted = TotalJobsCompleted;
         SaveDataManager.Instance.SaveSingle(SaveDataManager.SaveDataTypes.SavedData_Analytics);
         VehicleManager.Instance.GetActiveVehicle().TrailerContainer.GetComponent<Rigidbody>().drag = 500;

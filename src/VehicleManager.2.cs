@@ -24,6 +24,8 @@ public class VehicleData
     public GameObject PlayerCamera;
     public VehicleManager.SirenTypes ActiveSirenType;
     public float Mileage;
+    // The truck's hitch point, lined up with the trailer's link when parking.
+    public Transform linkTransform;
 
     public Rigidbody SelfRigidbody
     {
@@ -64,6 +66,14 @@ public class VehicleData
             // Searches the camera's parent including inactive children, so the siren is found even
             // while its object is disabled.
             return PlayerCamera.transform.parent.gameObject.GetComponentInChildren<SirenHandler>(true);
+        }
+    }
+
+    public Transform Camera1stPersonTransform
+    {
+        get
+        {
+            return PlayerCamera.transform.Find("1stPerson");
         }
     }
 
@@ -210,10 +220,13 @@ public class VehicleManager : MonoBehaviour
 
     public void updateTrailerButtons()
     {
+        TrailerController TrailerControl = GetActiveVehicle().TrailerControl;
+        SetTrailerRepairButton(TrailerControl != null && TrailerControl.IsTrailerBroken);
     }
 
     public void SetTrailerRepairButton(bool Active)
     {
+        RepairTrailerButton.SetActive(Active);
     }
 
     public void UpdateSpeedLabel(string Speed)
@@ -314,13 +327,14 @@ public class VehicleManager : MonoBehaviour
         }
 
         VehicleData VehicleData = GetActiveVehicle();
-        float FirefighterIngameWaterAmount = 0;
+        float FirefighterIngameWaterAmount = GameManager.Instance.Player.IsHoseActive ? Time.deltaTime : 0;
         float PlayerSpeed = Mathf.Abs(Instance.GetSpeed());
 
         if (VehicleData.CarScript != null)
         {
             // Sums mph once per frame; converted to miles only at the flush below.
             DriveDistanceSinceLastFlush += PlayerSpeed;
+            WaterAmountSinceLastFlush += FirefighterIngameWaterAmount;
 
             // Prevent mouse from tricking the camera when applying fake velocity when tires are skidding
             if (VehicleData.CarScript.SelfVehicleTireEffects.IsTiresSkidding())
