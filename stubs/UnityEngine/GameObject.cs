@@ -15,8 +15,6 @@ namespace UnityEngine
         private string tagValue = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -24,14 +22,7 @@ namespace UnityEngine
             tr = (Transform)AddComponentInternal(typeof(Transform), false);
         }
 
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type t in components)
-                AddComponent(t);
-        }
-
         public Transform transform => tr;
-        public GameObject gameObject => this;
         public bool activeSelf => selfActive;
 
         public bool activeInHierarchy =>
@@ -42,8 +33,6 @@ namespace UnityEngine
             get { return tagValue; }
             set { tagValue = string.IsNullOrEmpty(value) ? "Untagged" : value; }
         }
-
-        public bool CompareTag(string tag) => tagValue == tag;
 
         public void SetActive(bool value)
         {
@@ -67,14 +56,6 @@ namespace UnityEngine
             }
             if (type == typeof(Transform) && tr != null)
                 return tr;
-            foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-            {
-                foreach (Type needed in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                {
-                    if (needed != null && GetComponent(needed) == null)
-                        AddComponentInternal(needed, notify);
-                }
-            }
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
             Components.Add(c);
@@ -106,8 +87,6 @@ namespace UnityEngine
             }
             return list.ToArray();
         }
-
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 
         public T GetComponentInChildren<T>(bool includeInactive)
         {
@@ -146,8 +125,6 @@ namespace UnityEngine
         }
 
         public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {

@@ -11,13 +11,8 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.Out.WriteLine(Text(message));
-        public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message) => Console.Out.WriteLine("Warning: " + Text(message));
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Console.Out.WriteLine("Error: " + Text(message));
-        public static void LogError(object message, Object context) => LogError(message);
-        public static void LogException(Exception exception) => LogError(exception);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         private static string Text(object message) => message == null ? "Null" : message.ToString();
     }
 
@@ -27,11 +22,7 @@ namespace UnityEngine
 
         public static void InitState(int seed) => rng = new System.Random(seed);
 
-        // 0..1 with both ends reachable, as Unity's value is.
-        public static float value => rng.Next(0, 16777217) / 16777216f;
-
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
-        public static float Range(float min, float max) => min + (max - min) * value;
     }
 
     public static class Application
@@ -42,10 +33,7 @@ namespace UnityEngine
         {
             get => dataPath ??= string.IsNullOrEmpty(Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH"))
                 ? Path.Combine(AppContext.BaseDirectory, "SaveData") : Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-            set => dataPath = value;
         }
-
-        public static bool isPlaying => true;
     }
 
     // Keeps its values in a plain text file: one "type<TAB>key<TAB>value" entry a line.
@@ -89,14 +77,10 @@ namespace UnityEngine
         }
 
         public static bool HasKey(string key) => Data.ContainsKey(key);
-        public static void DeleteKey(string key) => Data.Remove(key);
-        public static void DeleteAll() => Data.Clear();
         public static void SetInt(string key, int value) => Data[key] = value;
         public static void SetFloat(string key, float value) => Data[key] = value;
-        public static void SetString(string key, string value) => Data[key] = value ?? "";
         public static int GetInt(string key, int defaultValue = 0) => Data.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0f) => Data.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => Data.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
 
         public static void Save()
         {
@@ -118,16 +102,8 @@ namespace UnityEngine
     public struct LayerMask
     {
         private static string[] names;
-        private int mask;
-
-        public int value { get => mask; set => mask = value; }
-
-        public static implicit operator int(LayerMask m) => m.mask;
-        public static implicit operator LayerMask(int i) => new LayerMask { mask = i };
 
         public static int NameToLayer(string layerName) => string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(Names, layerName);
-
-        public static string LayerToName(int layer) => layer >= 0 && layer < Names.Length ? Names[layer] : "";
 
         // Layer names from Unity's ProjectSettings/TagManager.asset, copied next to the program by the build.
         private static string[] Names
@@ -161,21 +137,18 @@ namespace UnityEngine
     public static class Input
     {
         private static readonly Dictionary<string, float> Axes = new Dictionary<string, float>();
-        private static readonly HashSet<string> Held = new HashSet<string>();
         private static readonly HashSet<string> Pressed = new HashSet<string>();
         private static readonly HashSet<int> MousePressed = new HashSet<int>();
 
         public static string[] JoystickNames { get; set; } = new string[0];
         public static float GetAxis(string axisName) => Axes.TryGetValue(axisName, out float v) ? v : 0f;
         public static float GetAxisRaw(string axisName) => GetAxis(axisName);
-        public static bool GetButton(string buttonName) => Held.Contains(buttonName) || Pressed.Contains(buttonName);
         public static bool GetButtonDown(string buttonName) => Pressed.Contains(buttonName);
         public static bool GetMouseButtonDown(int button) => MousePressed.Contains(button);
         public static string[] GetJoystickNames() => JoystickNames ?? new string[0];
 
         // Host side (not Unity API).
         public static void SetAxis(string name, float value) => Axes[name] = value;
-        public static void SetButton(string name, bool held) => _ = held ? Held.Add(name) : Held.Remove(name);
         public static void PressButton(string name) => Pressed.Add(name);
         public static void PressMouseButton(int button) => MousePressed.Add(button);
 
@@ -188,7 +161,6 @@ namespace UnityEngine
         public static void Reset()
         {
             Axes.Clear();
-            Held.Clear();
             EndFrame();
             JoystickNames = new string[0];
         }
@@ -199,19 +171,6 @@ namespace UnityEngine
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
-
-        public static Camera main
-        {
-            get
-            {
-                foreach (Component c in World.Components)
-                {
-                    if (c is Camera cam && cam.liveEnabled && !cam.destroyed && cam.CompareTag("MainCamera"))
-                        return cam;
-                }
-                return null;
-            }
-        }
     }
 
     public class AudioClip : Object
@@ -241,8 +200,6 @@ namespace UnityEngine
         public void Pause() => (paused, playing) = (paused || playing, false);
         public void UnPause() => (playing, paused) = (playing || paused, false);
 
-        public void PlayOneShot(AudioClip oneShot) { }
-
         internal override void EngineOnEnable()
         {
             if (playOnAwake && clip != null)
@@ -266,57 +223,16 @@ namespace UnityEngine
         }
     }
 
-    public class Texture : Object
-    {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
-    }
+    public class Texture : Object { }
 
     public class Texture2D : Texture
     {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height) { }
     }
 
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
     public class HeaderAttribute : Attribute
     {
-        public readonly string header;
-        public HeaderAttribute(string header) { this.header = header; }
+        public HeaderAttribute(string header) { }
     }
-
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-    public class TooltipAttribute : Attribute
-    {
-        public readonly string tooltip;
-        public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-    public class RangeAttribute : Attribute
-    {
-        public readonly float min;
-        public readonly float max;
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class SerializeField : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class HideInInspector : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public class RequireComponent : Attribute
-    {
-        public Type m_Type0;
-        public Type m_Type1;
-        public Type m_Type2;
-        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-            : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public class DisallowMultipleComponent : Attribute { }
 }

@@ -24,29 +24,17 @@ namespace UnityEngine
         }
 
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => (object)o != null && !o.destroyed;
         public override bool Equals(object other) => ReferenceEquals(this, other);
         public override int GetHashCode() => RuntimeHelpers.GetHashCode(this);
         public override string ToString() => name + " (" + GetType().Name + ")";
         internal Object ShallowCopy() => (Object)MemberwiseClone();
 
-        public static T Instantiate<T>(T original) where T : Object => Cloner.Clone(original, null, false, default, default);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Cloner.Clone(original, parent, false, default, default);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-            Cloner.Clone(original, null, true, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
             Cloner.Clone(original, parent, true, position, rotation);
 
         // The stand-in destroys at once, not at the end of the frame as Unity does.
         public static void Destroy(Object obj) => DestroyImmediate(obj);
-
-        public static void Destroy(Object obj, float t)
-        {
-            if (t > 0f)
-                World.Timers.Add(new World.Timer { Due = Time.time + t, Owner = obj, Action = () => DestroyImmediate(obj) });
-            else
-                DestroyImmediate(obj);
-        }
 
         public static void DestroyImmediate(Object obj)
         {
@@ -58,16 +46,6 @@ namespace UnityEngine
                 World.DestroyComponent(c);
             else
                 obj.destroyed = true;
-        }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            foreach (Component c in World.Components.ToArray())
-            {
-                if (c is T t && !c.destroyed && c.gameObject.activeInHierarchy)
-                    return t;
-            }
-            return null;
         }
     }
 
@@ -157,10 +135,10 @@ namespace UnityEngine
             return FieldCache[type] = list.ToArray();
         }
 
-        // Unity serializes public and [SerializeField] fields, never auto-property backing fields.
+        // Unity serializes public fields (and [SerializeField] ones, which no script here uses), never auto-property backing fields.
         private static bool IsSerialized(FieldInfo f) =>
             !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsDefined(typeof(CompilerGeneratedAttribute), false) &&
-            (f.IsPublic || f.IsDefined(typeof(SerializeField), false));
+            f.IsPublic;
 
         // Lists, arrays and [Serializable] instances are deep-copied; engine objects are remapped; the rest is shared.
         private static object CopyValue(object value, Dictionary<object, object> map)

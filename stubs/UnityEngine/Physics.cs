@@ -4,9 +4,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force, Acceleration, Impulse }
     public enum ConfigurableJointMotion { Locked, Limited, Free }
-    public enum JointProjectionMode { None, PositionAndRotation, PositionOnly }
+    public enum JointProjectionMode { None, PositionAndRotation }
 
     // Holds the values set on it; there is no physics simulation.
     public class Rigidbody : Component
@@ -14,17 +14,11 @@ namespace UnityEngine
         public Vector3 velocity;
         public Vector3 angularVelocity;
         public bool isKinematic;
-        public bool useGravity = true;
         public float drag;
-        public float angularDrag = 0.05f;
         public float mass = 1f;
 
-        public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
-
-        public void MovePosition(Vector3 p) => position = p;
-        public void MoveRotation(Quaternion r) => rotation = r;
-        public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
+        public Vector3 position { get => transform.position; }
+        public Quaternion rotation { get => transform.rotation; }
 
         public void AddForce(Vector3 force, ForceMode mode)
         {
@@ -53,8 +47,6 @@ namespace UnityEngine
     public struct SoftJointLimit
     {
         public float limit;
-        public float bounciness;
-        public float contactDistance;
     }
 
     public class Joint : Component
@@ -62,23 +54,10 @@ namespace UnityEngine
         public Rigidbody connectedBody;
         public Vector3 anchor;
         public Vector3 axis = Vector3.right;
-        public Vector3 connectedAnchor;
         public bool autoConfigureConnectedAnchor = true;
         public float breakForce = Mathf.Infinity;
-        public float breakTorque = Mathf.Infinity;
-        public bool enableCollision;
         public bool enablePreprocessing = true;
         public float connectedMassScale = 1f;
-        public float massScale = 1f;
-
-        // The host's part (not Unity API): what the physics engine does when a joint breaks.
-        public void Break()
-        {
-            if (this == null)
-                return;
-            gameObject.SendMessage("OnJointBreak", breakForce, SendMessageOptions.DontRequireReceiver);
-            Destroy(this);
-        }
     }
 
     public class ConfigurableJoint : Joint
@@ -94,14 +73,11 @@ namespace UnityEngine
         public SoftJointLimit lowAngularXLimit;
         public SoftJointLimit highAngularXLimit;
         public SoftJointLimit angularYLimit;
-        public SoftJointLimit angularZLimit;
-        public SoftJointLimit linearLimit;
     }
 
     public struct ParticleCollisionEvent
     {
         public Vector3 intersection { get; internal set; }
-        public Vector3 normal { get; internal set; }
         public Vector3 velocity { get; internal set; }
     }
 
@@ -111,22 +87,19 @@ namespace UnityEngine
         public struct EmitParams
         {
             public Vector3 position;
-            public Vector3 velocity;
         }
 
-        [NonSerialized] private bool playing;
         [NonSerialized] private int emitted;
         [NonSerialized] private readonly Dictionary<GameObject, List<ParticleCollisionEvent>> events =
             new Dictionary<GameObject, List<ParticleCollisionEvent>>();
 
-        public bool isPlaying => playing;
         public int particleCount => emitted;
 
         // The host's part (not Unity API): where the last Emit(EmitParams, ...) put its particles.
         public Vector3 LastEmitPosition { get; private set; }
 
-        public void Play() => playing = true;
-        public void Stop() => playing = false;
+        public void Play() { }
+        public void Stop() { }
         public void Emit(int n) => emitted += Math.Max(0, n);
 
         public void Emit(EmitParams emitParams, int n)
@@ -148,10 +121,9 @@ namespace UnityEngine
         {
             if (other == null)
                 return;
-            Vector3 normal = (-velocity).normalized;
             var list = new List<ParticleCollisionEvent>();
             for (int i = 0; i < count; i++)
-                list.Add(new ParticleCollisionEvent { intersection = intersection, normal = normal, velocity = velocity });
+                list.Add(new ParticleCollisionEvent { intersection = intersection, velocity = velocity });
             events[other] = list;
             gameObject.SendMessage("OnParticleCollision", other, SendMessageOptions.DontRequireReceiver);
             other.SendMessage("OnParticleCollision", gameObject, SendMessageOptions.DontRequireReceiver);

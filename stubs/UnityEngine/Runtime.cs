@@ -17,7 +17,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour Owner;
-        internal IEnumerator Routine;
         internal readonly Stack<IEnumerator> Stack = new Stack<IEnumerator>();
         internal float ResumeTime;
         internal Coroutine WaitingOn;
@@ -28,7 +27,7 @@ namespace UnityEngine
     public static class Time
     {
         // Kept in double so that many small steps add up without drift.
-        private static double timeValue, unscaledTimeValue;
+        private static double timeValue;
 
         public static float deltaTime { get; set; } = 0.02f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
@@ -36,8 +35,7 @@ namespace UnityEngine
         public static float smoothDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; set; }
-        public static float time { get => (float)timeValue; set => timeValue = value; }
-        public static float unscaledTime { get => (float)unscaledTimeValue; set => unscaledTimeValue = value; }
+        public static float time { get => (float)timeValue; }
 
         internal static void Advance(float dt)
         {
@@ -45,13 +43,12 @@ namespace UnityEngine
             deltaTime = fixedDeltaTime = smoothDeltaTime = scaled;
             unscaledDeltaTime = dt;
             timeValue += scaled;
-            unscaledTimeValue += dt;
             frameCount++;
         }
 
         internal static void Reset()
         {
-            timeValue = unscaledTimeValue = 0;
+            timeValue = 0;
             frameCount = 0;
             deltaTime = fixedDeltaTime = unscaledDeltaTime = smoothDeltaTime = 0.02f;
             timeScale = 1f;
@@ -61,9 +58,6 @@ namespace UnityEngine
     // The host's part (not Unity API): runs frames the way the engine's player loop would.
     public static class EngineLoop
     {
-        // The last exception a script threw; Unity logs these and carries on, and so does the stand-in.
-        public static Exception LastScriptException { get; internal set; }
-
         public static void Step(float deltaTime)
         {
             Time.Advance(deltaTime);
@@ -83,12 +77,6 @@ namespace UnityEngine
                 if (!(c is MonoBehaviour) && c.liveEnabled && !c.destroyed)
                     c.EngineTick(Time.deltaTime);
             }
-            // Delayed destroys and Invoke calls whose time has come.
-            foreach (World.Timer timer in World.Timers.ToArray())
-            {
-                if (World.Reached(timer.Due) && World.Timers.Remove(timer) && timer.Owner)
-                    timer.Action();
-            }
             Input.EndFrame();
         }
 
@@ -104,14 +92,6 @@ namespace UnityEngine
                 }
             }
         }
-
-        public static void Run(int frames, float deltaTime)
-        {
-            for (int i = 0; i < frames; i++)
-                Step(deltaTime);
-        }
-
-        public static void RunSeconds(float seconds, float deltaTime) => Run((int)Math.Ceiling(seconds / deltaTime - 1e-4), deltaTime);
 
         public static void Broadcast(string message, object value = null)
         {
@@ -129,27 +109,17 @@ namespace UnityEngine
             World.Objects.Clear();
             World.Components.Clear();
             World.Coroutines.Clear();
-            World.Timers.Clear();
             Time.Reset();
             Input.Reset();
-            LastScriptException = null;
         }
     }
 
     // The live world: every object and component, and the engine's side of the script lifecycle.
     internal static class World
     {
-        internal sealed class Timer
-        {
-            public float Due;
-            public Object Owner;
-            public Action Action;
-        }
-
         public static readonly List<GameObject> Objects = new List<GameObject>();
         public static readonly List<Component> Components = new List<Component>();
         public static readonly List<Coroutine> Coroutines = new List<Coroutine>();
-        public static readonly List<Timer> Timers = new List<Timer>();
         private static readonly Dictionary<(Type, string, int), MethodInfo> MethodCache = new Dictionary<(Type, string, int), MethodInfo>();
 
         // Brings one component in line with its object's state: Awake, OnEnable or OnDisable as due.
@@ -299,7 +269,7 @@ namespace UnityEngine
             }
         }
 
-        private static void Report(Exception e) => Debug.LogError(EngineLoop.LastScriptException = e);
+        private static void Report(Exception e) => Debug.LogError(e);
 
         public static bool Ready(Coroutine co) => co.WaitingOn != null ? co.WaitingOn.Done : Reached(co.ResumeTime);
 
