@@ -11,7 +11,6 @@ public class IngameMessageManager : MonoBehaviour
     public GameObject MessageContainer;
     public UILabel MessageLabel;
 
-    private int ShownMessageId;
     private int NextMessageId;
     private float HeldUntil;
 
@@ -43,7 +42,6 @@ public class IngameMessageManager : MonoBehaviour
         }
 
         int MessageId = ++NextMessageId;
-        ShownMessageId = MessageId;
         MessageLabel.text = Message;
         MessageContainer.SetActive(true);
 
@@ -54,7 +52,8 @@ public class IngameMessageManager : MonoBehaviour
 
         yield return new WaitForSeconds(Duration);
 
-        if (ShownMessageId == MessageId)
+        // Hidden only if no later message has taken the label meanwhile.
+        if (NextMessageId == MessageId)
         {
             MessageContainer.SetActive(false);
         }
