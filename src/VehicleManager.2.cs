@@ -790,7 +790,8 @@ public class VehicleManager : MonoBehaviour
         {
             if (Vehicle.TrailerControl.gameObject.activeInHierarchy)
             {
-                if (Vehicle.CarScript.SelfJoint != null)
+                // At the pick-up a trailer still hitched from the last job is hitched again.
+                if (Vehicle.CarScript.SelfJoint != null && !spawnItem)
                 {
 
                     UnlinkTrailer();

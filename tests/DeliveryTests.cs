@@ -95,6 +95,19 @@ public class DeliveryTests
         Assert.Equal(1, TestGame.Missions.TotalJobsCompleted);
         Assert.False(TestGame.Missions.IsInMission);
         Assert.True(Group.activeBeacon == null);
+
+        // Repaired, the trailer is hitched again, and the next job's pick-up takes it as it is.
+        VehicleManager.Instance.ResetTrailer(true);
+        Assert.NotNull(TestGame.Truck.CarScript.SelfJoint);
+        Group = TestGame.AcceptJob();
+        TestGame.ParkAtTrailer();
+        VehicleManager.Instance.ToggleTrailer(true);
+        Assert.Equal(1, TestGame.Missions.missionStep);
+        Assert.NotNull(TestGame.Truck.CarScript.SelfJoint);
+        Assert.True(TestGame.Missions.IsInMission);
+        TestGame.MoveTruck(Group.targetLocation.transform.position);
+        VehicleManager.Instance.ToggleTrailer(true);
+        Assert.Equal(2, TestGame.Missions.TotalJobsCompleted);
     }
 
     [Fact]
