@@ -64,7 +64,8 @@ public class GameScene
     {
         Transform R = Root.transform;
 
-        // Managers come first: the screens that switch on last read them as they wake.
+        // Managers come first: the screens that switch on last read them as they wake. The job
+        // manager loads the saved totals before the vehicle manager grants trucks from them.
         GameManager Game = Make<GameManager>("GameManager", R);
         Make<InputManager>("InputManager", R);
         Make<SaveDataManager>("SaveDataManager", R);
@@ -80,8 +81,8 @@ public class GameScene
         IngameLabelManager Labels = Make<IngameLabelManager>("IngameLabelManager", R);
         Make<RopeHandler>("RopeHandler", R);
         SensitivityBarHandler Sensitivity = Make<SensitivityBarHandler>("SensitivityBarHandler", R);
-        VehicleManager Vehicles = Make<VehicleManager>("VehicleManager", R);
         CargoMissionManager Missions = Make<CargoMissionManager>("CargoMissionManager", R);
+        VehicleManager Vehicles = Make<VehicleManager>("VehicleManager", R);
         CameraManager Cameras = Make<CameraManager>("CameraManager", R);
         ScreenManager Screens = Make<ScreenManager>("ScreenManager", R);
 
@@ -90,7 +91,6 @@ public class GameScene
         MainCamera.gameObject.AddComponent<WaterDetectionHandler>();
         Cameras.MainCamera = MainCamera;
         Cameras.SkyboxTransform = Make("Skybox", R).transform;
-        Make<GRCamRotate>("MenuCamera", R);
 
         Building = Make("Building", R, new Vector3(30f, 0f, 30f));
         Building.layer = LayerMask.NameToLayer("Buildings");
@@ -113,6 +113,7 @@ public class GameScene
         MenuHandler.ScreenType = ScreenManager.ScreenType.MainMenu;
         UISprite Play = Make<UISprite>("PlayButton", Menu.transform);
         PlayButton = Play.gameObject;
+        Make<Camera>("MenuCamera", Menu.transform, new Vector3(0f, 8f, -20f)).gameObject.AddComponent<GRCamRotate>();
         ButtonEvent PlayEvent = PlayButton.AddComponent<ButtonEvent>();
         PlayEvent.Target = Game.gameObject;
         PlayEvent.FunctionName = "EnterGame";
@@ -249,7 +250,8 @@ public class GameScene
         Group.Cargo.Add(Fire);
 
         // The placeholder trailer waiting at the pick-up, one for each truck; the truck parks at
-        // its link, in front of it.
+        // its link, in front of it, close enough that the pick-up reaches wherever attaching is
+        // offered (within 4 m of the link, 7.5 m of the placeholder).
         GameObject Placeholders = Make("PlaceholderTrailers" + Id, Prefabs.transform);
         placeholderPrefabs Prefab = Placeholders.AddComponent<placeholderPrefabs>();
         Prefab.placeholderTrailers = new placeholderTruck[2];
@@ -258,7 +260,7 @@ public class GameScene
             GameObject Placeholder = Make("Placeholder" + T, Placeholders.transform);
             placeholderTruck Entry = new placeholderTruck();
             Entry.placeHolderObject = Placeholder;
-            Entry.link = Make("Link", Placeholder.transform, new Vector3(0f, 1f, 4f)).transform;
+            Entry.link = Make("Link", Placeholder.transform, new Vector3(0f, 1f, 3f)).transform;
             Entry.ItemSpawnerGroups.Add(Spawners(Placeholder.transform, Items));
             Prefab.placeholderTrailers[T] = Entry;
         }

@@ -73,7 +73,10 @@ public class DeliveryTests
         EngineLoop.Step(TestGame.Frame);
         Assert.Equal("Park the truck in front of the trailer.", TestGame.Missions.MissionBriefLabel.text);
 
+        // At the far edge of where attaching is offered, the pick-up still reaches the trailer.
         TestGame.ParkAtTrailer();
+        TestGame.MoveTruck(Group.activeLink.position + Group.activeLink.forward * 3.9f);
+        EngineLoop.Step(TestGame.Frame);
         Assert.Equal("Attach the trailer.", TestGame.Missions.MissionBriefLabel.text);
         Assert.True(VehicleManager.Instance.UnlinkTrailerButton.activeSelf);
 

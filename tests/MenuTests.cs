@@ -15,10 +15,10 @@ public class MenuTests
     }
 
     [Fact]
-    public void TheMenuCameraTurnsAboutYEachFrame()
+    public void TheMenuCameraTurnsAboutYEachFrameWhileTheMenuShows()
     {
         GameScene Scene = TestGame.Start();
-        Transform MenuCamera = Scene.Root.transform.Find("MenuCamera");
+        Transform MenuCamera = Scene.MenuHandler.transform.Find("MenuCamera");
         float Before = MenuCamera.eulerAngles.y;
 
         for (int I = 0; I < 10; I++)
@@ -28,6 +28,10 @@ public class MenuTests
 
         Assert.Equal(Before + 3f, MenuCamera.eulerAngles.y, 3);
         Assert.Equal(0f, MenuCamera.eulerAngles.x, 3);
+
+        Scene.PlayButton.SendMessage("OnClick");
+        EngineLoop.Step(0.05f);
+        Assert.False(MenuCamera.gameObject.activeInHierarchy);
     }
 
     [Fact]

@@ -54,11 +54,25 @@ public class TruckTests
         TestGame.Run(0.5f);
         Assert.False(Hauler.IsUnlocked);
 
-        TestGame.Missions.TotalJobsCompleted = 3;
-        TestGame.Run(1.5f);
+        for (int I = 0; I < 3; I++)
+        {
+            TestGame.AcceptJob();
+            TestGame.Missions.MissionComplete();
+        }
+        // Shown after the three jobs' results.
+        TestGame.Run(16f);
         Assert.True(Hauler.IsUnlocked);
         Assert.Equal("New truck unlocked!\nHeavy Hauler", IngameMessageManager.Instance.MessageLabel.text);
         Assert.True(GameManager.Instance.IngameBikeSelectFlash.activeSelf);
+
+        // The next run starts with it unlocked, and says nothing of it.
+        IngameMessageManager.Instance.MessageContainer.SetActive(false);
+        VehicleManager.Instance.SaveDriveDistance();
+        TestGame.Restart().PlayButton.SendMessage("OnClick");
+        TestGame.Run(2f);
+        Assert.True(VehicleManager.Instance.Vehicles[1].IsUnlocked);
+        Assert.False(IngameMessageManager.Instance.MessageContainer.activeSelf);
+        Assert.False(GameManager.Instance.IngameBikeSelectFlash.activeSelf);
     }
 
     [Fact]
