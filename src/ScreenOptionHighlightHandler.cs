@@ -57,6 +57,10 @@ public class ScreenOptionHighlightHandler : MonoBehaviour {
                 if(!IsSetup){
                     SelectedID = StartingSelection;
                     ChangeSelection();
+                    // No button could take the highlight, so there is none to read input for.
+                    if(SelectedID < 0){
+                        return;
+                    }
                 }
 
                 if(Buttons[SelectedID].IsTurnSensitivity){
@@ -79,7 +83,7 @@ public class ScreenOptionHighlightHandler : MonoBehaviour {
                     ChangeSelection();
                 }else if(Nav < 0){
                     SelectedID = (SelectedID - 1 < 0) ? Buttons.Count -1 : SelectedID - 1;
-                    ChangeSelection();
+                    ChangeSelection(-1);
                 }else if(Confirm){
                     // ButtonEvent is used before IASHandler when a button has both.
                     if(Buttons[SelectedID].ButtonEvent != null){
@@ -101,11 +105,11 @@ public class ScreenOptionHighlightHandler : MonoBehaviour {
         }
 
         /// <summary>
-        /// On Android TV, an image button whose texture has no main texture is skipped forward to
-        /// the next index. With one button the skip returns the same index, so the highlight is
-        /// cleared instead.
+        /// On Android TV, an image button whose texture has no main texture is skipped to the next
+        /// index in the direction of travel. With one button the skip returns the same index, so
+        /// the highlight is cleared instead.
         /// </summary>
-        public void ChangeSelection(){
+        public void ChangeSelection(int Step = 1){
             if(SelectedID >= 0 && GameManager.Instance.IsAndroidTVBuild){
                 for(int i = 0; i < Buttons.Count; i++){
                     if(i == SelectedID){
@@ -115,7 +119,7 @@ public class ScreenOptionHighlightHandler : MonoBehaviour {
                         }else if(Buttons[i].IASTexture != null){
                             if(Buttons[i].IASTexture.mainTexture == null){
                                 int InitialSelection = SelectedID;
-                                SelectedID = (SelectedID + 1 > Buttons.Count -1) ? 0 : SelectedID + 1;
+                                SelectedID = (SelectedID + Step > Buttons.Count -1) ? 0 : (SelectedID + Step < 0) ? Buttons.Count -1 : SelectedID + Step;
                                 if(SelectedID == InitialSelection){
                                     SelectedID = -1;
                                     // The inner call ends by setting IsSetup true, so it is reset

@@ -145,7 +145,10 @@ public class CargoGroupHandler : MonoBehaviour {
             for(int i = 0; i < Cargo.Count; i++){
                 MedianVector += Cargo[i].transform.position;
             }
-            MedianVector /= Cargo.Count;
+            // An empty list leaves the zero vector, which Awake counts as unset.
+            if(Cargo.Count > 0){
+                MedianVector /= Cargo.Count;
+            }
             return MedianVector;
         }
     }

@@ -104,4 +104,24 @@ public class MenuTests
         EngineLoop.Step(TestGame.Frame);
         Assert.Equal(PlayDefault, Menu.Buttons[0].ButtonSprite.color);
     }
+
+    [Fact]
+    public void OnAndroidTVALoneAdButtonWithNoPictureTakesNoHighlight()
+    {
+        GameScene Scene = TestGame.Start();
+        ScreenOptionHighlightHandler Menu = Scene.MenuHandler;
+        GameManager.Instance.IsAndroidTVBuild = true;
+        Menu.Buttons.RemoveRange(0, 2);
+        Menu.Buttons[0].IASTexture.mainTexture = null;
+
+        // The engine reports an exception in Update to its log and goes on.
+        System.IO.TextWriter Out = System.Console.Out;
+        System.IO.StringWriter Log = new System.IO.StringWriter();
+        System.Console.SetOut(Log);
+        Input.JoystickNames = new[] { "Gamepad" };
+        Press("Vertical", -1f);
+        System.Console.SetOut(Out);
+        Assert.Equal("", Log.ToString());
+        Assert.Equal(Color.white, Menu.Buttons[0].IASTexture.color);
+    }
 }
