@@ -295,11 +295,11 @@ public class VehicleManager : MonoBehaviour
 
     public void RestoreLastPlayerTrailerVelocities()
     {
-        TrailerController Body = GetActiveVehicle().TrailerControl;
+        TrailerController Trailer = GetActiveVehicle().TrailerControl;
 
-        if (Body != null)
+        if (Trailer != null)
         {
-            Body.RestoreLastVelocities();
+            Trailer.RestoreLastVelocities();
         }
     }
 
@@ -566,30 +566,29 @@ public class VehicleManager : MonoBehaviour
     {
         SaveDriveDistance();
 
-        int OldVhicleId = ActiveVehicleId;
+        int OldVehicleId = ActiveVehicleId;
 
         // Only an upper bound is checked; a negative id passes and fails in the list lookup.
         if (Vehicles.Count > NewVehicleId)
         {
             ActiveVehicleId = NewVehicleId;
 
-            if (OldVhicleId >= 0)
+            if (OldVehicleId >= 0)
             {
-                // After ActiveVehicleId is set, "OldVehicle" holds the new truck and "NewVehicle"
-                // the previous one; the new truck spawns at the previous truck's pose.
-                VehicleData OldVehicle = GetActiveVehicle();
-                VehicleData NewVehicle = Vehicles[OldVhicleId];
+                // The new truck spawns at the previous truck's pose.
+                VehicleData NewVehicle = GetActiveVehicle();
+                VehicleData OldVehicle = Vehicles[OldVehicleId];
 
-                NewVehicle.Container.SetActive(false);
+                OldVehicle.Container.SetActive(false);
 
-                if(NewVehicle.TrailerControl != null)
+                if(OldVehicle.TrailerControl != null)
                 {
-                    NewVehicle.TrailerContainer.SetActive(false);
+                    OldVehicle.TrailerContainer.SetActive(false);
                 }
 
                 if (ChangePos)
                 {
-                    SpawnVehicle(OldVehicle, NewVehicle.Container.transform.position, NewVehicle.Container.transform.rotation);
+                    SpawnVehicle(NewVehicle, OldVehicle.Container.transform.position, OldVehicle.Container.transform.rotation);
                 }
             }
 
