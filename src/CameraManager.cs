@@ -532,7 +532,7 @@ public class CameraManager : MonoBehaviour
                 }
             case 2:
                 {
-                    Transform camTrans = Veh.Camera3rdPersonTransform.transform;
+                    Transform camTrans = Veh.Camera3rdPersonTransform;
                     // Side view sits 4.5 units to the left of and 6.5 units behind the vehicle's
                     // camera transform. It does not follow the velocity heading.
                     wantedPosition = wantedPosition + (-camTrans.right * 4.5f) + (-camTrans.forward * 6.5f);

@@ -202,7 +202,7 @@ public class CargoMissionManager : MonoBehaviour
                                 if (missionStep == 0)
                                 {
                                     // Calculate how correctly we are aligned
-                                    float trailerAlignment = Mathf.Abs(((Quaternion.Inverse(VehicleManager.Instance.GetActiveVehicle().linkTransform.rotation) * ActiveFireGroup.activeLink.rotation)).y);
+                                    float trailerAlignment = Mathf.Abs((Quaternion.Inverse(VehicleManager.Instance.GetActiveVehicle().linkTransform.rotation) * ActiveFireGroup.activeLink.rotation).y);
                                     // Attaching needs both closeness (4 m) and alignment.
                                     if (targetDistance <= 4f && trailerAlignment < 0.25f)
                                     {

@@ -807,8 +807,7 @@ public class VehicleManager : MonoBehaviour
                     DestroyJoint(Vehicle);
                     updateTrailerButtons();
 
-                    TrailerController TrailerControl = Vehicle.TrailerControl;
-                    TrailerControl.ResetTrailer(PlayerCalled);
+                    Vehicle.TrailerControl.ResetTrailer(PlayerCalled);
                     // Offsets by ActiveVehicleId, not by the passed Vehicle; they must match
                     // RebuildJoint's anchors (up, back) per truck.
                     switch (VehicleManager.Instance.ActiveVehicleId)
@@ -868,8 +867,7 @@ public class VehicleManager : MonoBehaviour
                 RemoveTrailerItems(Vehicle);
                 DestroyJoint(Vehicle);
                 updateTrailerButtons();
-                TrailerController TrailerControl = Vehicle.TrailerControl;
-                TrailerControl.ResetTrailer(PlayerCalled);
+                Vehicle.TrailerControl.ResetTrailer(PlayerCalled);
                 switch (VehicleManager.Instance.ActiveVehicleId)
                 {
                     case 0:
@@ -913,8 +911,7 @@ public class VehicleManager : MonoBehaviour
 
         if (Vehicle.TrailerContainer != null)
         {
-            TrailerController TrailerControl = Vehicle.TrailerControl;
-            TrailerControl.CleanupTrailerItems();
+            Vehicle.TrailerControl.CleanupTrailerItems();
         }
     }
 
@@ -927,8 +924,7 @@ public class VehicleManager : MonoBehaviour
 
         if (Vehicle.TrailerContainer != null)
         {
-            TrailerController TrailerControl = Vehicle.TrailerControl;
-            TrailerControl.SpawnTrailerItems(0);
+            Vehicle.TrailerControl.SpawnTrailerItems(0);
         }
     }
 
@@ -937,8 +933,7 @@ public class VehicleManager : MonoBehaviour
         VehicleData Vehicle = GetActiveVehicle();
         if (Vehicle.TrailerContainer != null)
         {
-            TrailerController TrailerControl = Vehicle.TrailerControl;
-            TrailerControl.SpawnTrailerItems(cargo);
+            Vehicle.TrailerControl.SpawnTrailerItems(cargo);
         }
     }
 
@@ -1073,7 +1068,7 @@ public class VehicleManager : MonoBehaviour
 
         if (Car.CarScript != null)
         {
-            GetActiveVehicle().CarScript.RepairVehicle();
+            Car.CarScript.RepairVehicle();
         }
     }
 
