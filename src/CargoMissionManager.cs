@@ -52,7 +52,7 @@ public class CargoMissionManager : MonoBehaviour
     private int LastPlayedMissionId = -1;
     private int LastPromptedMissionId = -1;
     private int MissionFailsInRow = 0;
-    /*
+    /* JobState
         0 = Prompt Mission
         1 = Accepted Mission
         2 = Get To Parking Spot
